@@ -1,0 +1,6 @@
+namespace Telririx.Unit.Shell.Interfaces {
+	/// <summary>
+	/// Handler for changes to the whole input word.
+	/// </summary>
+	public delegate void InputsChangedHandler(object sender, InputsChangedEventArgs args);
+}
