@@ -50,12 +50,12 @@ namespace Bits
 
         static void Application_ThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
         {
-            Global.Logger.Write("Unhandled Application_ThreadException: " + e.ToString() + " - " + e.Exception.StackTrace);
+            Global.Logger.Write("Unhandled Application_ThreadException: " + e.Exception.Message + " - " + e.Exception.StackTrace);
         }
 
         static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
-            Global.Logger.Write("Unhandled CurrentDomain_UnhandledException: " + e.ToString());
+            Global.Logger.Write("Unhandled CurrentDomain_UnhandledException: " + e.ExceptionObject.ToString());
         }
     }
 }

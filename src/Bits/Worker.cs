@@ -7,8 +7,6 @@ using Platform.Common;
 
 namespace Bits
 {
-	public delegate void WorkerStateChangedHandler (object sender, WorkerState args);
-
 	public class Worker
 	{
 		private bool _OneHourFix = true;
@@ -480,7 +478,7 @@ namespace Bits
 
 		private bool IsJobComplete()
 		{
-			if (Global.BitsJob != null && Global.BitsJob.State != Job.StateSpecifier.Waiting && Global.BitsJob.State != Job.StateSpecifier.Processing)
+			if (Global.BitsJob != null && Global.BitsJob.State != Job.StateSpecifier.Pending && Global.BitsJob.State != Job.StateSpecifier.Processing)
 			{ return true;}
 			return false;
 		}

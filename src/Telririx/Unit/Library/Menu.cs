@@ -72,6 +72,14 @@ namespace Telririx.Unit.Library
         public AttractConfiguration AttractConfiguration { get; set; }
     }
 
+    public class MenuPage
+    {
+    }
+
+    public class AttractConfiguration
+    {
+    }
+
     public class MenuNavigationItem
     {
         [XmlAttribute]

@@ -1,0 +1,60 @@
+using System.IO;
+using Telririx.Unit.Shell.Interfaces;
+
+namespace Telririx.Unit.Library
+{
+    /// <summary>
+    /// Resolves the storage roots by the rules of Platform.Common.Paths: a folder under the
+    /// application data by default, or the ready volume that carries the label given. BbmRoot is
+    /// null when no volume carries the blackbox label.
+    /// </summary>
+    public class Paths : IPaths
+    {
+        public string BitsRoot { get; private set; }
+        public string ShellVarsRoot { get; private set; }
+        public string VarsRoot { get; private set; }
+        public string BbmRoot { get; private set; }
+
+        public void Init(string exePath, string unitId, string productId, string varsVolumeName, string bbmVolumeName)
+        {
+            BitsRoot = Platform.Common.Paths.GetBitsRoot(exePath);
+
+            string varsVolume = FindVolume(varsVolumeName);
+            if (varsVolume != null)
+            {
+                ShellVarsRoot = Path.Combine(varsVolume, @"Vars\Telririx\" + unitId);
+                VarsRoot = Path.Combine(varsVolume, @"Vars\Telririx\" + productId);
+            }
+            else
+            {
+                ShellVarsRoot = Platform.Common.Paths.GetVarsRoot(exePath, unitId);
+                VarsRoot = Platform.Common.Paths.GetVarsRoot(exePath, productId);
+            }
+
+            string bbmVolume = FindVolume(bbmVolumeName);
+            BbmRoot = bbmVolume != null ? Path.Combine(bbmVolume, "Bbm") : null;
+        }
+
+        /// <summary>
+        /// The root of the first ready volume labelled volumeName, or null; drives that throw while
+        /// being queried are skipped.
+        /// </summary>
+        private static string FindVolume(string volumeName)
+        {
+            if (string.IsNullOrEmpty(volumeName))
+                return null;
+            foreach (DriveInfo drive in DriveInfo.GetDrives())
+            {
+                try
+                {
+                    if (drive.IsReady && drive.VolumeLabel == volumeName)
+                        return drive.RootDirectory.ToString();
+                }
+                catch
+                {
+                }
+            }
+            return null;
+        }
+    }
+}
