@@ -254,6 +254,7 @@ namespace Bits
 			ListViewItem lvItem = listViewEvents.Items.Add(timestamp, null);
 			lvItem.SubItems.Add(args.Type.ToString());
 			lvItem.SubItems.Add(args.Message);
+			Global.Logger.Write(args.Message);
 			// Scrolls so the newest event is visible.
 			listViewEvents.EnsureVisible(listViewEvents.Items.Count - 1);		
 		}

@@ -49,7 +49,7 @@ namespace Bits
 			//---------------------
 			// Create services
 
-			this.UIF = new UIF(@"https://uif.example:8443/OpenHubWS/UIF.asmx", Global.UnitID);
+			this.UIF = new UIF(System.Configuration.ConfigurationManager.AppSettings["UIFServiceUrl"] ?? @"https://uif.example:8443/OpenHubWS/UIF.asmx", Global.UnitID);
 			this.UIF.Notification += new NotificationHandler(UIF_Notification);
 
 			UpdateServerTimer = new System.Timers.Timer();

@@ -17,22 +17,31 @@ namespace Telririx.Unit.Library
 
         public void Init(string exePath, string unitId, string productId, string varsVolumeName, string bbmVolumeName)
         {
-            BitsRoot = Platform.Common.Paths.GetBitsRoot(exePath);
+            BitsRoot = Native(Platform.Common.Paths.GetBitsRoot(exePath));
 
             string varsVolume = FindVolume(varsVolumeName);
             if (varsVolume != null)
             {
-                ShellVarsRoot = Path.Combine(varsVolume, @"Vars\Telririx\" + unitId);
-                VarsRoot = Path.Combine(varsVolume, @"Vars\Telririx\" + productId);
+                ShellVarsRoot = Native(Path.Combine(varsVolume, @"Vars\Telririx\" + unitId));
+                VarsRoot = Native(Path.Combine(varsVolume, @"Vars\Telririx\" + productId));
             }
             else
             {
-                ShellVarsRoot = Platform.Common.Paths.GetVarsRoot(exePath, unitId);
-                VarsRoot = Platform.Common.Paths.GetVarsRoot(exePath, productId);
+                ShellVarsRoot = Native(Platform.Common.Paths.GetVarsRoot(exePath, unitId));
+                VarsRoot = Native(Platform.Common.Paths.GetVarsRoot(exePath, productId));
             }
 
             string bbmVolume = FindVolume(bbmVolumeName);
             BbmRoot = bbmVolume != null ? Path.Combine(bbmVolume, "Bbm") : null;
+        }
+
+        /// <summary>
+        /// The rules write Windows separators; where the system's separator differs (Mono on
+        /// Linux), a root must not keep them, or a process started in it cannot find its folder.
+        /// </summary>
+        private static string Native(string path)
+        {
+            return path.Replace('\\', Path.DirectorySeparatorChar);
         }
 
         /// <summary>
