@@ -161,7 +161,7 @@ namespace Bits
         {
             int iRet = 0;
             List<string> names = new List<string>();
-            foreach (string sLine in System.IO.File.ReadAllLines(localCatalog, System.Text.Encoding.UTF7))
+            foreach (string sLine in System.IO.File.ReadAllLines(localCatalog, System.Text.Encoding.Default))
             {
                 string[] tokens = sLine.Split('\t');
                 if ((tokens.Length >= 4) && (tokens[0] == "SYNC"))

@@ -56,7 +56,6 @@ namespace Telririx.Unit.Library
             var serializer = new XmlSerializer(typeof(T));
 
             using (var memoryStream = new MemoryStream(StringToUTF8ByteArray(xml)))
-            using (var xmlWriterSettings = new XmlTextWriter(memoryStream, Encoding.UTF8))
             {
                 return (T)serializer.Deserialize(memoryStream);
             }
