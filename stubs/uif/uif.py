@@ -54,6 +54,11 @@ def operation(name, args, base):
     return "Unknown operation " + name, ""
 
 
+class Server(ThreadingHTTPServer):
+    def handle_error(self, request, client_address):
+        pass  # a client that closes early, as a GET read only for its headers does
+
+
 class Handler(BaseHTTPRequestHandler):
     protocol_version = "HTTP/1.1"
 
@@ -117,4 +122,4 @@ class Handler(BaseHTTPRequestHandler):
 
 if __name__ == "__main__":
     FOLDER = os.path.abspath(sys.argv[2])
-    ThreadingHTTPServer(("127.0.0.1", int(sys.argv[1])), Handler).serve_forever()
+    Server(("127.0.0.1", int(sys.argv[1])), Handler).serve_forever()
