@@ -21,6 +21,7 @@ namespace Bits.Tests
         public string BitsRoot => Path.Combine(AppData, "Telririx", "Bits");
         public string Log => File.Exists(Path.Combine(Bin, "bits.log")) ? File.ReadAllText(Path.Combine(Bin, "bits.log")) : "";
         public readonly int Port;
+        public string Display;
 
         public BitsRun()
         {
@@ -62,6 +63,8 @@ namespace Bits.Tests
             info.EnvironmentVariables["UIF_PORT"] = Port.ToString();
             info.EnvironmentVariables["UIF_FOLDER"] = Uif;
             info.EnvironmentVariables["XDG_CONFIG_HOME"] = AppData;
+            if (Display != null)
+                info.EnvironmentVariables["DISPLAY"] = Display;
             using (Process process = Process.Start(info))
             {
                 DateTime end = DateTime.Now.AddSeconds(seconds);
@@ -76,6 +79,22 @@ namespace Bits.Tests
                     }
                 }
                 return process.ExitCode;
+            }
+        }
+
+        /// <summary>
+        /// Runs a command on this run's display and returns what it printed.
+        /// </summary>
+        public string Command(string file, string arguments)
+        {
+            var info = new ProcessStartInfo(file, arguments) { UseShellExecute = false, RedirectStandardOutput = true };
+            if (Display != null)
+                info.EnvironmentVariables["DISPLAY"] = Display;
+            using (Process process = Process.Start(info))
+            {
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return output.Trim();
             }
         }
 

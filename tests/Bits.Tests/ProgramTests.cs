@@ -51,6 +51,37 @@ namespace Bits.Tests
         }
 
         [Fact]
+        public void MinimiseHidesTheWindowAndTheTrayIconBringsItBack()
+        {
+            using (var run = new BitsRun())
+            using (var xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -screen 0 1024x768x24") { UseShellExecute = false, RedirectStandardOutput = true }))
+            {
+                run.Display = ":" + xvfb.StandardOutput.ReadLine();
+                // A window manager, and a tray of one 24x24 icon in the screen's bottom right corner.
+                var desktop = new[] { Process.Start(new ProcessStartInfo("setsid", "env DISPLAY=" + run.Display + " openbox") { UseShellExecute = false }),
+                    Process.Start(new ProcessStartInfo("setsid", "env DISPLAY=" + run.Display + " trayer --edge bottom --align right --widthtype pixel --width 24 --height 24") { UseShellExecute = false }) };
+                string shown = null, minimised = null, restored = null;
+                Func<string> visible = () => run.Command("xdotool", "search --onlyvisible --name ^Bits$");
+
+                run.Start("-editionid 2.0 -unitGuid U1 -show yes -mode none", () =>
+                {
+                    if ((shown = visible()) == "")
+                        return false;
+                    run.Command("xdotool", "windowminimize --sync " + shown);
+                    minimised = visible();
+                    run.Command("xdotool", "mousemove 1012 756 sleep 0.5 click --repeat 2 --delay 100 1 sleep 1");
+                    restored = visible();
+                    return true;
+                });
+                foreach (Process process in desktop)
+                    run.Command("kill", "-TERM -- -" + process.Id);
+                xvfb.Kill();
+
+                Assert.Equal(("", shown), (minimised, restored));
+            }
+        }
+
+        [Fact]
         public void WithoutEditionIdNoWorkerStarts()
         {
             using (var run = new BitsRun())
