@@ -2,7 +2,6 @@
    Mono does not have. Built as libkernel32.so beside Bits.exe, so that Mono's DllImport of
    "kernel32.dll" finds it. It answers from the file system that holds the root it is given: the
    serial number is statvfs's f_fsid, the name and file system name are left empty. */
-#include <string.h>
 #include <sys/statvfs.h>
 
 int GetVolumeInformation(const char *rootPathName, char *volumeNameBuffer, int volumeNameSize,
