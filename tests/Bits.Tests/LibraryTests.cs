@@ -131,12 +131,12 @@ namespace Bits.Tests
         [Fact]
         public void BothArgumentParsersReadEverySwitchForm()
         {
-            string[] args = { "-a=1", "/b", "c", "--d" };
+            string[] args = { "-a=1", "/b", "c", "--d", "-e", "C:\\x", "-f", "http://host:80/" };
             var platform = new Platform.Common.CommandLine.Arguments(args);
             var unit = new Telririx.Unit.Library.CommandLine.Arguments(args);
             foreach (Func<string, string> get in new Func<string, string>[] { n => platform[n], n => unit[n] })
             {
-                Assert.Equal(new[] { "1", "c", "true", null }, new[] { get("A"), get("b"), get("d"), get("c") });
+                Assert.Equal(new[] { "1", "c", "true", null, "C:\\x", "http://host:80/" }, new[] { get("A"), get("b"), get("d"), get("c"), get("e"), get("f") });
             }
         }
 

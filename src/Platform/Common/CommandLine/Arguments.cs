@@ -5,7 +5,8 @@ namespace Platform.Common.CommandLine
 {
     /// <summary>
     /// Parses switches of the form -name, --name, /name, name=value or name:value. Each name keeps
-    /// only its first value, and a name with no value is stored as "true".
+    /// only its first value, and a name with no value is stored as "true". A word after a switch
+    /// that does not start with "-" or "/" is that switch's value, even with "=" or ":" in it.
     /// </summary>
     public class Arguments
     {
@@ -25,6 +26,7 @@ namespace Platform.Common.CommandLine
             {
                 // Look for new parameters (-,/ or --)
                 string[] Parts = Spliter.Split(Txt, 3);
+                if (Parameter != null && !Txt.StartsWith("-") && !Txt.StartsWith("/")) Parts = new string[] { Txt };
                 // A leading separator yields an empty first part, so Parts[1] is the name; a bare
                 // word with no separator gives a single part.
                 switch (Parts.Length)

@@ -24,9 +24,9 @@ namespace Telririx.Unit.Library.CommandLine
 
             foreach (var Txt in Args)
             {
-                // A stand-alone value containing "=" or ":" splits into two parts and is taken as
-                // a parameter name. Such values must be attached to their parameter.
+                // A value after a waiting parameter stays whole, even with "=" or ":" in it.
                 var Parts = Spliter.Split(Txt, 3);
+                if (Parameter != null && !Txt.StartsWith("-") && !Txt.StartsWith("/")) Parts = new[] { Txt };
                 switch (Parts.Length)
                 {
                         // Found a value (for the last parameter found (space separator))
