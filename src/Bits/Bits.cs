@@ -156,10 +156,10 @@ namespace Bits
             }
 
             FileInfo F = new FileInfo(localFilename);
-            // A fresh download removes any existing file, clearing read-only first so Delete does
-            // not throw. With resume, the bytes already on disk decide where the next range
-            // starts.
-            if ((resumeDownload == false) && (F.Exists == true))
+            // A fresh download, or a local file longer than the remote one, removes any existing
+            // file, clearing read-only first so Delete does not throw. With resume, the bytes
+            // already on disk decide where the next range starts.
+            if ((F.Exists == true) && ((resumeDownload == false) || (F.Length > remoteSize)))
             {
                 if (F.IsReadOnly) F.IsReadOnly = false;
                 F.Delete();
@@ -227,9 +227,9 @@ namespace Bits
                         segmentSize = defaultSegmentSize;
 
                     // A positive result is the local file size, so the loop ends once it reaches
-                    // the remote size. The value 1 also means nothing was left to fetch, which
-                    // completes only when remoteSize is 0 or 1.
-                    if (returnCode >= remoteSize)
+                    // the remote size. The value 1 with nothing read means nothing was left to
+                    // fetch, which completes too.
+                    if (returnCode >= remoteSize || (returnCode == 1 && gotSome == false))
                     {
                         returnCode = 1;
                         DownloadComplete = true;
@@ -282,8 +282,10 @@ namespace Bits
                 s.ReadTimeout = 5000;
 
                 // Append mode writes each piece after the existing bytes, so pieces must arrive in
-                // order and start at the current local length.
-                fs = new FileStream(LocalFilename, FileMode.Append, FileAccess.Write);
+                // order and start at the current local length. A server that ignores the range
+                // answers with the whole body, which then replaces the file.
+                if (amount > 0 && resp.StatusCode != HttpStatusCode.PartialContent) ExistingFileSize = 0;
+                fs = new FileStream(LocalFilename, ExistingFileSize == 0 ? FileMode.Create : FileMode.Append, FileAccess.Write);
                 // Nothing is left to fetch, so the body is not read, and 1 is returned instead of
                 // the file size.
                 if (amount == 0) returnCode = 1;
@@ -358,8 +360,8 @@ namespace Bits
         }
 
         /// <summary>
-        /// Fetches the next segment-sized range after the local file's current end and appends it.
-        /// Returns 0 on any failure, otherwise the new local file size, or 1 if nothing was left to
+        /// Fetches the next segment-sized range after the local file's current end and appends it;
+        /// a whole body, from a server that ignores the range, replaces the file. Returns 0 on any failure, otherwise the new local file size, or 1 if nothing was left to
         /// fetch.
         /// </summary>
         public int ThrottledDownloadPartial(string Url, string LocalFilename, long remoteSize)
@@ -398,7 +400,8 @@ namespace Bits
                 s = resp.GetResponseStream();
                 s.ReadTimeout = 5000;
 
-                fs = new FileStream(LocalFilename, FileMode.Append, FileAccess.Write);
+                if (amount > 0 && resp.StatusCode != HttpStatusCode.PartialContent) ExistingFileSize = 0;
+                fs = new FileStream(LocalFilename, ExistingFileSize == 0 ? FileMode.Create : FileMode.Append, FileAccess.Write);
                 if (amount == 0) returnCode = 1;
                 else
                 {

@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using System.Xml;
 using ICSharpCode.SharpZipLib.Zip;
 using Platform.Common;
@@ -137,6 +140,65 @@ namespace Bits.Tests
             foreach (Func<string, string> get in new Func<string, string>[] { n => platform[n], n => unit[n] })
             {
                 Assert.Equal(new[] { "1", "c", "true", null, "C:\\x", "http://host:80/" }, new[] { get("A"), get("b"), get("d"), get("c"), get("e"), get("f") });
+            }
+        }
+
+        [Fact]
+        public void DownloaderEndsAResumeWithNothingLeftAndReplacesAFileWhenTheRangeIsIgnored()
+        {
+            byte[] body = Enumerable.Range(0, 3000).Select(i => (byte)i).ToArray();
+            bool honourRange = true;
+            int requests = 0;
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+            free.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            new Thread(() =>
+            {
+                while (listener.IsListening)
+                {
+                    try
+                    {
+                        HttpListenerContext context = listener.GetContext();
+                        // A download that keeps asking would loop for ever; closing ends it with -1.
+                        if (++requests > 20)
+                            Global.Closing = true;
+                        string range = context.Request.Headers["Range"];
+                        int from = 0, to = body.Length - 1;
+                        if (range != null && honourRange)
+                        {
+                            string[] ends = range.Substring("bytes=".Length).Split('-');
+                            (from, to) = (int.Parse(ends[0]), int.Parse(ends[1]));
+                            context.Response.StatusCode = 206;
+                        }
+                        context.Response.ContentLength64 = to - from + 1;
+                        context.Response.OutputStream.Write(body, from, to - from + 1);
+                        context.Response.Close();
+                    }
+                    catch (Exception)
+                    {
+                        // The listener stopped, or the client hung up before reading the body.
+                    }
+                }
+            }) { IsBackground = true }.Start();
+            try
+            {
+                string local = Path.Combine(temp, "file.bin");
+                File.WriteAllBytes(local, body);
+                Assert.Equal(1, new Downloader(1024 * 1024).DownloadFile(url + "file.bin", local, true));
+
+                (honourRange, requests) = (false, 0);
+                File.WriteAllBytes(local, body.Take(1000).ToArray());
+                Assert.Equal(1, new Downloader(1024 * 1024).DownloadFile(url + "file.bin", local, true));
+                Assert.Equal(body, File.ReadAllBytes(local));
+            }
+            finally
+            {
+                listener.Stop();
+                Global.Closing = false;
             }
         }
 
