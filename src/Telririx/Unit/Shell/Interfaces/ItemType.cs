@@ -33,18 +33,18 @@ namespace Telririx.Unit.Shell.Interfaces
                {
                    Id = 0, 
                    ItemCode = ItemCode.Unused, 
-                   Name = "GB0001", 
-                   Value = 1,
-                   CurrencyCode = CurrencyCode.GBP, 
+                   Name = "Unused", 
+                   Value = 0,
+                   CurrencyCode = null, 
                    Form = "N/A"
                },
                new ItemType
                {
                    Id = 1, 
                    ItemCode = ItemCode.GB000001, 
-                   Name = "Unused", 
-                   Value = 0,
-                   CurrencyCode = null, 
+                   Name = "GB0001", 
+                   Value = 1,
+                   CurrencyCode = CurrencyCode.GBP, 
                    Form = Form.Coin
                },
                new ItemType
@@ -140,7 +140,7 @@ namespace Telririx.Unit.Shell.Interfaces
                new ItemType
                {
                    Id = 5000, 
-                   ItemCode = ItemCode.GB002000, 
+                   ItemCode = ItemCode.GB005000, 
                    Name = "GB5000", 
                    Value = 5000,
                    CurrencyCode = CurrencyCode.GBP, 
