@@ -97,12 +97,12 @@ namespace Bits
 
         /// <summary>
         /// Polls every 100 ms so a closing application ends the wait early. The deadline is
-        /// TickCount plus ticks, so it misbehaves near TickCount wraparound.
+        /// TickCount plus ticks, compared by difference so TickCount wraparound does not end it.
         /// </summary>
         private void Wait(int ticks)
         {
             int iTicks = Environment.TickCount + ticks;
-            while (Environment.TickCount < iTicks && !Global.Closing)
+            while (Environment.TickCount - iTicks < 0 && !Global.Closing)
             {
                 Thread.Sleep(100);
             }

@@ -104,7 +104,7 @@ namespace Bits
         private void Wait(int ticks)
         {
             int iTicks = Environment.TickCount + ticks;
-            while (Environment.TickCount < iTicks && !Global.Closing)
+            while (Environment.TickCount - iTicks < 0 && !Global.Closing)
             {
                 Thread.Sleep(100);
             }

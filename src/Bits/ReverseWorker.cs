@@ -175,7 +175,7 @@ namespace Bits
             int targetTicks = Environment.TickCount + ticks;
 
             // Sleeps in 100 ms slices, so setting Global.Closing ends the wait within about 0.1 s.
-            while (Environment.TickCount < targetTicks && !Global.Closing)
+            while (Environment.TickCount - targetTicks < 0 && !Global.Closing)
             {
                 System.Threading.Thread.Sleep(100);
             }

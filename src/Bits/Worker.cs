@@ -135,7 +135,7 @@ namespace Bits
 		private void Wait(int ticks)
 		{
 			int startTime = Environment.TickCount;
-			while (Environment.TickCount < (startTime + ticks) &&  !Global.Closing )
+			while (Environment.TickCount - startTime < ticks &&  !Global.Closing )
 			{
  				Thread.Sleep(100);
 			}
