@@ -124,7 +124,9 @@ namespace Bits
 
             RaiseNotification("Exiting Worker Thread");
 
-            // Timer heartbeats stop here; the send below is the final status report.
+            // Timer heartbeats stop here; the send below is the final status report. A heartbeat
+            // still running may restart the timer, which then calls nobody.
+            UpdateServerTimer.Elapsed -= UpdateServerTimer_Elapsed;
             UpdateServerTimer.Enabled = false;
 
             try

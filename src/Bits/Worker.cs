@@ -108,6 +108,8 @@ namespace Bits
 
 			RaiseNotification("Exiting Worker Thread");
 
+			// A heartbeat still running may restart the timer, which then calls nobody.
+			UpdateServerTimer.Elapsed -= new System.Timers.ElapsedEventHandler(UpdateServerTimer_Elapsed);
 			UpdateServerTimer.Enabled = false;
 			try { SendBITSJob(); } catch (Exception ex) { RaiseNotification("Exception: " + ex.Message); }
 		
@@ -399,7 +401,7 @@ namespace Bits
 					if (System.IO.File.Exists(localFile)) { System.IO.File.Delete(localFile); }
 
 					using (FileStream fileStream = File.Create(localFile)) { };
-					File.SetCreationTime(localFile, MarkerTimeUtc);
+					File.SetCreationTimeUtc(localFile, MarkerTimeUtc);
 
 					RaiseNotification(String.Format("Downloading - {0}: {1}", item.FileName, debugOutput));
 					SetJobStatus(0, "Downloading: " + item.FileName);
