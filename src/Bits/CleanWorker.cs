@@ -171,22 +171,23 @@ namespace Bits
                 }
             }
 
-            TextWriter tw = new StreamWriter("clean.txt");
-            CleanFolder(delete, localEditionRoot, "", names, tw);
-            tw.Close();
+            using (TextWriter tw = new StreamWriter("clean.txt"))
+            {
+                CleanFolder(delete, localEditionRoot, "", names, tw);
+            }
 
             return iRet;
         }
 
         /// <summary>
-        /// A folder is kept if any catalog name starts with its relative path, ignoring case. This
-        /// is a plain prefix match, so "bin" also matches "binary\\x.dll".
+        /// A folder is kept if any catalog name starts with its relative path and a separator,
+        /// ignoring case, so "bin" matches "bin\\x.dll" but not "binary\\x.dll".
         /// </summary>
         private bool FolderExistsInCatalog(List<string> files, string folderName)
         {
             foreach (string file in files)
             {
-                if (file.StartsWith(folderName, StringComparison.CurrentCultureIgnoreCase))
+                if (file.StartsWith(folderName + Path.DirectorySeparatorChar, StringComparison.CurrentCultureIgnoreCase))
                     return true;
             }
             return false;

@@ -116,6 +116,7 @@ namespace Bits
         /// </summary>
         private void Process()
         {
+            ZipFile zf = null;
             try
             {
                 RaiseNotification("Starting worker.process");
@@ -132,8 +133,8 @@ namespace Bits
                 RaiseNotification("Source archive: " + srcArchive);
 
                 System.Collections.ArrayList fileList = ZipUtil.GetFileList(srcArchive);
-                // The archive stream is opened on every pass and never closed here.
-                ZipFile zf = new ZipFile(new FileStream(srcArchive, FileMode.Open, FileAccess.Read));
+                // The archive stream is opened on every pass and closed when the pass ends.
+                zf = new ZipFile(new FileStream(srcArchive, FileMode.Open, FileAccess.Read));
 
                 string bitsRoot = Global.BitsRoot;
                 RaiseNotification("Local Bits Root: " + bitsRoot);
@@ -199,6 +200,11 @@ namespace Bits
             {
                 RaiseNotification("Exception in Process: " + ex.Message);
                 SetJobStatus(-1, ex.Message);
+            }
+            finally
+            {
+                if (zf != null)
+                    zf.Close();
             }
             RaiseNotification("Finished worker.process");
         }
@@ -387,8 +393,8 @@ namespace Bits
             if (entry == null)
                 return -1;
             using (System.IO.Stream zipStream = zf.GetInputStream(entry))
+            using (System.IO.FileStream fsOut = System.IO.File.Create(dest))
             {
-                System.IO.FileStream fsOut = System.IO.File.Create(dest);
                 int size = 2048;
                 byte[] data = new byte[2048];
                 while (true)
@@ -403,7 +409,6 @@ namespace Bits
                         break;
                     }
                 }
-                fsOut.Close();
             }
 
             return 1;

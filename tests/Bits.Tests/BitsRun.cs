@@ -98,6 +98,14 @@ namespace Bits.Tests
             }
         }
 
+        /// <summary>
+        /// The open handles on the file of every process here, one a line, or "" when none.
+        /// </summary>
+        public string Holders(string path)
+        {
+            return Command("sh", "-c \"find /proc/[0-9]*/fd -lname '" + path + "' 2>/dev/null\"");
+        }
+
         public void Dispose()
         {
             Directory.Delete(Folder, true);

@@ -174,6 +174,22 @@ namespace Bits.Tests
         }
 
         [Fact]
+        public void LocalRetriesAPassWithoutPatchEddAndLetsGoOfDataZip()
+        {
+            using (var run = new BitsRun())
+            {
+                string zip = Path.Combine(run.Bin, "data.zip");
+                ZipUtil.ZipFiles(Path.GetDirectoryName(run.Write(Path.Combine(run.Folder, "data", "readme.txt"), "new readme!")), zip, null);
+                string held = null;
+
+                Assert.Null(run.Start("-editionid 2.0 -unitGuid U1 -mode local", () => run.Log.Contains("Will try again") && (held = run.Holders(zip)) != null));
+
+                Assert.Contains("Exception in Process: Could not find file", run.Log);
+                Assert.Equal("", held);
+            }
+        }
+
+        [Fact]
         public void CleanDeletesWhatTheCatalogDoesNotList()
         {
             using (var run = new BitsRun())
@@ -181,13 +197,31 @@ namespace Bits.Tests
                 string edition = Path.Combine(run.BitsRoot, "Edition");
                 run.Write(Path.Combine(run.BitsRoot, "edition.edd"), "LocalRepositoryRoot\tEdition\n");
                 run.Write(Path.Combine(run.BitsRoot, "edition.ecd"), "SYNC\ta.txt\t1\t2026-01-02\nSYNC\tdarwin-x64+arm64\\a.bin\t1\t2026-01-02\n");
-                foreach (string name in new[] { "a.txt", "darwin-x64+arm64\\a.bin", "extra.txt", Path.Combine("junk", "x.txt") })
+                // The folder "a" is not in the catalog, though "a.txt" starts with its name.
+                foreach (string name in new[] { "a.txt", "darwin-x64+arm64\\a.bin", "extra.txt", Path.Combine("a", "x.txt") })
                     run.Write(Path.Combine(edition, name), "x");
 
                 Assert.Equal(1, run.Start("-editionid 2.0 -unitGuid U1 -mode clean"));
 
                 Assert.Equal(new[] { Path.Combine(edition, "a.txt"), Path.Combine(edition, "darwin-x64+arm64\\a.bin") }, Directory.GetFileSystemEntries(edition).OrderBy(n => n));
-                Assert.Equal("Scanning Folder: \nFolder not in catalog: junk\nFile not in catalog: extra.txt\n", File.ReadAllText(Path.Combine(run.Bin, "clean.txt")));
+                Assert.Equal("Scanning Folder: \nFolder not in catalog: a\nFile not in catalog: extra.txt\n", File.ReadAllText(Path.Combine(run.Bin, "clean.txt")));
+            }
+        }
+
+        [Fact]
+        public void CleanRetriesAPassWithoutTheEditionFolderAndLetsGoOfCleanTxt()
+        {
+            using (var run = new BitsRun())
+            {
+                run.Write(Path.Combine(run.BitsRoot, "edition.edd"), "LocalRepositoryRoot\tEdition\n");
+                run.Write(Path.Combine(run.BitsRoot, "edition.ecd"), "SYNC\ta.txt\t1\t2026-01-02\n");
+                string clean = Path.Combine(run.Bin, "clean.txt"), held = null;
+
+                Assert.Null(run.Start("-editionid 2.0 -unitGuid U1 -mode clean", () => run.Log.Contains("Will try again") && (held = run.Holders(clean)) != null));
+
+                Assert.Contains("Exception in Process: Could not find a part of the path", run.Log);
+                Assert.Equal("", held);
+                Assert.Equal("Scanning Folder: \n", File.ReadAllText(clean));
             }
         }
 
