@@ -28,14 +28,14 @@ namespace Bits
             BytesSynced = 0;
             Encoding encoding = Encoding.Default;
             int lineNumber = 0;
-            StreamReader reader = new StreamReader(localCatalogFileName, encoding);
+            using (StreamReader reader = new StreamReader(localCatalogFileName, encoding))
             while (!reader.EndOfStream)
             {
                 string sLine = reader.ReadLine();
                 lineNumber++;
                 string[] tokens = sLine.Split("\t".ToCharArray());
                 // A SYNC line needs name, length and timestamp; a bad length or timestamp throws
-                // with the line number, and the reader is then left open.
+                // with the line number, and the using above closes the reader.
                 if ((tokens.Length >= 1) && (tokens[0] == "SYNC"))
                 {
                     if (tokens.Length >= 4)
@@ -69,7 +69,6 @@ namespace Bits
 
                 }
             }
-            reader.Close();
         }
         public long BytesUnsynced
         {

@@ -32,31 +32,32 @@ namespace Bits
 			}
 
 			byte[] obuffer;
-			ZipOutputStream oZipStream = new ZipOutputStream(File.Create(outPath));	// create zip stream
-			
-			if (password != null && password != String.Empty) oZipStream.Password = password;
-			
-			oZipStream.SetLevel(9); 												// maximum compression
-			
-			foreach (string Fil in ar) 	// for each file, generate a zipentry
+			using (ZipOutputStream oZipStream = new ZipOutputStream(File.Create(outPath)))	// create zip stream
 			{
-				ZipEntry oZipEntry = new ZipEntry(Fil.Remove(0,TrimLength));
-				oZipStream.PutNextEntry(oZipEntry);
-				if (!Fil.EndsWith(@"/"))		// if a file ends with '/' its a directory
+			
+				if (password != null && password != String.Empty) oZipStream.Password = password;
+			
+				oZipStream.SetLevel(9); 												// maximum compression
+			
+				foreach (string Fil in ar) 	// for each file, generate a zipentry
 				{
-					using (FileStream ostream = File.OpenRead(Fil))
+					ZipEntry oZipEntry = new ZipEntry(Fil.Remove(0,TrimLength));
+					oZipStream.PutNextEntry(oZipEntry);
+					if (!Fil.EndsWith(@"/"))		// if a file ends with '/' its a directory
 					{
-						obuffer = new byte[ostream.Length];
-						//setup the storing buffer
-						ostream.Read(obuffer, 0, obuffer.Length);
-						oZipStream.Write(obuffer, 0, obuffer.Length);
+						using (FileStream ostream = File.OpenRead(Fil))
+						{
+							obuffer = new byte[ostream.Length];
+							//setup the storing buffer
+							ostream.Read(obuffer, 0, obuffer.Length);
+							oZipStream.Write(obuffer, 0, obuffer.Length);
+						}
 					}
+					oZipEntry = null;		//clear up
 				}
-				oZipEntry = null;		//clear up
-			}
 
-			oZipStream.Finish();		//close ZIP stream
-			oZipStream.Close();
+				oZipStream.Finish();		//close ZIP stream
+			}
 		}
 			
 		private static ArrayList GenerateFileList(string Dir)
@@ -93,6 +94,7 @@ namespace Bits
 
 			string outFolder = outputFolder;
 			ZipEntry ozipEntry;
+			using (obInputStream)
 			while ((ozipEntry = obInputStream.GetNextEntry()) !=null)
 			{
 				outFolder = outputFolder;
@@ -117,6 +119,7 @@ namespace Bits
 					int osize = 2048;
 					byte[] bytes = new byte[2048];
 
+					using (obFileStream)
 					while (true)
 					{
 						osize = obInputStream.Read(bytes,0,bytes.Length);
@@ -129,10 +132,8 @@ namespace Bits
 							break;		//if file size = 0, end of file has been reached - so break out of the loop
 						}
 					}
-					obFileStream.Close();						
 				}
 			}
-			obInputStream.Close();
 
 			if (deleteZipFile) File.Delete(zipPathAndFile);
 		}
@@ -153,13 +154,13 @@ namespace Bits
 	
 			ZipInputStream obInputStream = new ZipInputStream(File.OpenRead(zipPathAndFile));
 			ZipEntry ozipEntry;								//zip entry object
+			using (obInputStream)
 			while ((ozipEntry = obInputStream.GetNextEntry()) !=null)		// for each entry in zipinputstream
 			{
 				string F = ozipEntry.Name;
 				if (F != String.Empty) FilesInZip.Add(F);			//add the file to the ArrayList
 			}
 
-			obInputStream.Close();
 			return FilesInZip;
 		}
 	}
