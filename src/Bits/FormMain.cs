@@ -161,7 +161,7 @@ namespace Bits {
 		protected void Worker_Notification(object sender, Notification args) {
 			if (this.InvokeRequired) {
 				if ((!this.Disposing) && (!Global.Closing)) {
-					this.Invoke(new NotificationHandler(Worker_Notification), new object[] {sender, args});
+					try { this.Invoke(new NotificationHandler(Worker_Notification), new object[] {sender, args}); } catch (InvalidOperationException) when (!this.IsHandleCreated) { }
 				}
 			} else {
 				DateTime ts = args.WhenOccurred;
@@ -178,7 +178,7 @@ namespace Bits {
 		private void Worker_PackageProgressNotification(object sender, Notification args) {
 			if (this.InvokeRequired) {
 				if ((!this.Disposing) && (!Global.Closing)) {
-					this.Invoke(new NotificationHandler(Worker_PackageProgressNotification), new object[] {sender, args});
+					try { this.Invoke(new NotificationHandler(Worker_PackageProgressNotification), new object[] {sender, args}); } catch (InvalidOperationException) when (!this.IsHandleCreated) { }
 				}
 			} else {
 				this.labelPackageProgress.Text = args.Message;
@@ -188,7 +188,7 @@ namespace Bits {
 		private void Worker_FileProgressNotification(object sender, Notification args) {
 			if (this.InvokeRequired) {
 				if ((!this.Disposing) && (!Global.Closing)) {
-					this.Invoke(new NotificationHandler(Worker_FileProgressNotification), new object[] {sender, args});
+					try { this.Invoke(new NotificationHandler(Worker_FileProgressNotification), new object[] {sender, args}); } catch (InvalidOperationException) when (!this.IsHandleCreated) { }
 				}
 			} else {
 				this.labelFileProgress.Text = args.Message;
@@ -198,7 +198,7 @@ namespace Bits {
 		private void Worker_StateChanged(object sender, WorkerState args) {
 			if (this.InvokeRequired) {
 				if ((!this.Disposing) && (!Global.Closing)) {
-					this.Invoke(new WorkerStateChangedHandler(Worker_StateChanged), new object[] {sender, args});
+					try { this.Invoke(new WorkerStateChangedHandler(Worker_StateChanged), new object[] {sender, args}); } catch (InvalidOperationException) when (!this.IsHandleCreated) { }
 				}
 			} else {
 				this.labelWorkerState.Text = args.State.ToString();

@@ -245,7 +245,7 @@ namespace Bits
 				// run the handler.
 				if (this.Disposing || Global.Closing)
 					return;
-				this.Invoke(new NotificationHandler(Worker_Notification), new object[] { sender, args });
+				try { this.Invoke(new NotificationHandler(Worker_Notification), new object[] { sender, args }); } catch (InvalidOperationException) when (!this.IsHandleCreated) { }
 				return;
 			}
 
@@ -264,7 +264,7 @@ namespace Bits
 			{
 				if (this.Disposing || Global.Closing)
 					return;
-				this.Invoke(new NotificationHandler(Worker_PackageProgressNotification), new object[] { sender, args });
+				try { this.Invoke(new NotificationHandler(Worker_PackageProgressNotification), new object[] { sender, args }); } catch (InvalidOperationException) when (!this.IsHandleCreated) { }
 				return;
 			}
 			
@@ -276,7 +276,7 @@ namespace Bits
 			{
 				if (this.Disposing || Global.Closing)
 					return;
-				this.Invoke(new NotificationHandler(Worker_FileProgressNotification), new object[] { sender, args });
+				try { this.Invoke(new NotificationHandler(Worker_FileProgressNotification), new object[] { sender, args }); } catch (InvalidOperationException) when (!this.IsHandleCreated) { }
 				return;
 			}
 			
@@ -288,7 +288,7 @@ namespace Bits
 			{
 				if (this.Disposing || Global.Closing)
 					return;
-				this.Invoke(new WorkerStateChangedHandler(Worker_StateChanged), new object[] { sender, args });
+				try { this.Invoke(new WorkerStateChangedHandler(Worker_StateChanged), new object[] { sender, args }); } catch (InvalidOperationException) when (!this.IsHandleCreated) { }
 				return;
 			}
 			
