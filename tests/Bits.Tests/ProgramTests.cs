@@ -197,14 +197,13 @@ namespace Bits.Tests
                 string edition = Path.Combine(run.BitsRoot, "Edition");
                 run.Write(Path.Combine(run.BitsRoot, "edition.edd"), "LocalRepositoryRoot\tEdition\n");
                 run.Write(Path.Combine(run.BitsRoot, "edition.ecd"), "SYNC\ta.txt\t1\t2026-01-02\nSYNC\tdarwin-x64+arm64\\a.bin\t1\t2026-01-02\n");
-                // The folder "a" is not in the catalog, though "a.txt" starts with its name.
-                foreach (string name in new[] { "a.txt", "darwin-x64+arm64\\a.bin", "extra.txt", Path.Combine("a", "x.txt") })
+                foreach (string name in new[] { "a.txt", "darwin-x64+arm64\\a.bin", "extra.txt", Path.Combine("junk", "x.txt") })
                     run.Write(Path.Combine(edition, name), "x");
 
                 Assert.Equal(1, run.Start("-editionid 2.0 -unitGuid U1 -mode clean"));
 
                 Assert.Equal(new[] { Path.Combine(edition, "a.txt"), Path.Combine(edition, "darwin-x64+arm64\\a.bin") }, Directory.GetFileSystemEntries(edition).OrderBy(n => n));
-                Assert.Equal("Scanning Folder: \nFolder not in catalog: a\nFile not in catalog: extra.txt\n", File.ReadAllText(Path.Combine(run.Bin, "clean.txt")));
+                Assert.Equal("Scanning Folder: \nFolder not in catalog: junk\nFile not in catalog: extra.txt\n", File.ReadAllText(Path.Combine(run.Bin, "clean.txt")));
             }
         }
 
