@@ -361,8 +361,8 @@ namespace Bits
 
         /// <summary>
         /// Fetches the next segment-sized range after the local file's current end and appends it;
-        /// a whole body, from a server that ignores the range, replaces the file. Returns 0 on any failure, otherwise the new local file size, or 1 if nothing was left to
-        /// fetch.
+        /// a whole body, from a server that ignores the range, replaces the file. Returns 0 on any
+        /// failure, otherwise the new local file size, or 1 if nothing was left to fetch.
         /// </summary>
         public int ThrottledDownloadPartial(string Url, string LocalFilename, long remoteSize)
         {
