@@ -32,10 +32,19 @@ namespace Bits.Tests
                 if (file.EndsWith(".exe") || file.EndsWith(".dll") || file.EndsWith(".config"))
                     File.Copy(file, Path.Combine(Bin, Path.GetFileName(file)));
             }
+            Port = FreePort();
+        }
+
+        /// <summary>
+        /// A loopback port that nothing listens on now.
+        /// </summary>
+        public static int FreePort()
+        {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
+            return port;
         }
 
         static string FindRepo(string folder)
