@@ -217,11 +217,11 @@ namespace Bits
 				long fileLength = Library.GetRemoteFileDetailsUTC(remoteConfigUrl, out remoteFileTime);
 				if (fileLength < 0) { throw new Exception("Cannot find remoteConfigUrl: " + remoteConfigUrl); }
 
-				CatalogSyncItem BuffonConfiguration = new CatalogSyncItem();
-				BuffonConfiguration.FileName = localConfigFile;
-				BuffonConfiguration.TimeStamp = remoteFileTime;
-				BuffonConfiguration.FileLength = fileLength;
-				SynchronizeFile(remoteConfigUrl, localConfigFile, BuffonConfiguration);
+				CatalogSyncItem remoteConfig = new CatalogSyncItem();
+				remoteConfig.FileName = localConfigFile;
+				remoteConfig.TimeStamp = remoteFileTime;
+				remoteConfig.FileLength = fileLength;
+				SynchronizeFile(remoteConfigUrl, localConfigFile, remoteConfig);
 
 				if (!File.Exists(localConfigFile)) { throw new Exception("Could not open localConfig: " + localConfigFile); }
 
