@@ -30,7 +30,7 @@ namespace Telririx.Unit.Library
         // http://stackoverflow.com/questions/964130/omit-xsi-and-xsd-from-serialized-xml-output
         public static string SerializeObject<T>(T obj)
         {
-            var stringWriter = new StringBuilder();
+            var stringBuilder = new StringBuilder();
 
             var serializer = new XmlSerializer(obj.GetType());
             var ns = new XmlSerializerNamespaces();
@@ -38,12 +38,12 @@ namespace Telririx.Unit.Library
             var xmlWriterSettings = new XmlWriterSettings();
             xmlWriterSettings.Encoding = Encoding.UTF8;
             xmlWriterSettings.OmitXmlDeclaration = true;
-            using(var xmlWriter = XmlWriter.Create(stringWriter, xmlWriterSettings))
+            using(var xmlWriter = XmlWriter.Create(stringBuilder, xmlWriterSettings))
             {
                 serializer.Serialize(xmlWriter, obj, ns);
                 xmlWriter.Flush();
             }
-            return stringWriter.ToString();
+            return stringBuilder.ToString();
         }
 
         /// <summary>
