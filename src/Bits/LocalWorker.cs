@@ -158,8 +158,8 @@ namespace Bits
                 // Catalog entries sit under "data" inside the archive; config and catalog names
                 // come from patch.edd.
                 string remoteEditionRoot = "data";
-                string remoteEditionConfig = System.IO.Path.Combine("data", patchEdd.RemoteEditionConfig);
-                string remoteEditionCatalog = System.IO.Path.Combine("data", patchEdd.RemoteEditionCatalog);
+                string remoteEditionConfig = System.IO.Path.Combine(remoteEditionRoot, patchEdd.RemoteEditionConfig);
+                string remoteEditionCatalog = System.IO.Path.Combine(remoteEditionRoot, patchEdd.RemoteEditionCatalog);
                 string tempConfig = Path.Combine(bitsRoot, patchEdd.RemoteEditionConfig);
                 string tempCatalog = Path.Combine(bitsRoot, patchEdd.RemoteEditionCatalog);
                 File.Delete(tempConfig);
