@@ -148,8 +148,6 @@ namespace Bits
 
 		public static System.Collections.ArrayList GetFileList(string zipPathAndFile)
 		{
-			// BLOCK 2: GET THE ARRAYLIST OF FILES FROM THE ZIP FILE
-
 			System.Collections.ArrayList FilesInZip = new System.Collections.ArrayList();			//arraylist to hold all files in the zip
 	
 			ZipInputStream obInputStream = new ZipInputStream(File.OpenRead(zipPathAndFile));
