@@ -162,7 +162,8 @@ namespace Bits
                     // Job XML is wrapped in a Data element.
                     string payload = "<Data>" + CreateJobsPayload(job) + "</Data>";
                     XmlNode responseNode = this.UIFClient.Heartbeat(this.AuthKey, this.UnitID, 0, 0, payload);
-                    XmlNode payloadNode = this.GetPayload(responseNode);
+                    // The reply is only checked: GetPayload throws unless the service answered OK.
+                    this.GetPayload(responseNode);
 
                     success = true;
                 }
