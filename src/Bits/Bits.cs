@@ -64,14 +64,13 @@ namespace Bits
             {
                 using (var downloadProcess = new System.Diagnostics.Process())
                 {
-                    string workingDirectory = folder;
                     downloadProcess.StartInfo.FileName = @"C:\Windows\System32\curl.exe";
                     // -L follows redirects, "-C -" resumes from the existing local file's length,
                     // and -o writes into the working directory set below.
                     string arguments = "-L -C - -o \"" + fileName + "\" \"" + encodedRemotePathName + "\"";
                     downloadProcess.StartInfo.CreateNoWindow = true;
                     downloadProcess.StartInfo.Arguments = arguments;
-                    downloadProcess.StartInfo.WorkingDirectory = workingDirectory;
+                    downloadProcess.StartInfo.WorkingDirectory = folder;
                     downloadProcess.StartInfo.RedirectStandardOutput = true;
                     downloadProcess.StartInfo.UseShellExecute = false;
                     downloadProcess.EnableRaisingEvents = true;
@@ -293,14 +292,12 @@ namespace Bits
                 {
                     byte[] read = new byte[1024];	// Buffer
                     int count = 0;
-                    int reads = 0;
 
                     try
                     {
                         while ((count = s.Read(read, 0, read.Length)) > 0)
                         {
                             gotSome = true;
-                            reads += count;
                             ExistingFileSize += count;
 
                             fs.Write(read, 0, count);
@@ -407,14 +404,12 @@ namespace Bits
                 {
                     byte[] read = new byte[1024];	// Buffer
                     int count = 0;
-                    int reads = 0;
 
                     try
                     {
                         while ((count = s.Read(read, 0, read.Length)) > 0)
                         {
                             gotSome = true;
-                            reads += count;
                             ExistingFileSize += count;
 
                             fs.Write(read, 0, count);
